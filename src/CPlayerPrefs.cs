@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public static class CPlayerPrefs
+{
+	public static void Save()
+	{
+		PlayerPrefs.Save();
+	}
+}
