@@ -57,7 +57,7 @@ public abstract class PlayerTest : IDisposable
 		return game.mLoopListView.GetShownItemByItemIndex(index).GetComponent<GridButton>();
 	}
 
-	private string Printed(Action action)
+	protected string Printed(Action action)
 	{
 		output.GetStringBuilder().Clear();
 		action();
