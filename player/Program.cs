@@ -11,6 +11,9 @@ using UnityEngine.UI;
 
 public static class Program
 {
+	// The game time run after each line: enough for a fade and a dialog's delay to settle.
+	private const float Settle = 1.25f;
+
 	public static void Main()
 	{
 		Start("playerprefs.txt");
@@ -29,14 +32,14 @@ public static class Program
 	{
 		PlayerPrefs.Load(prefsFile);
 		MainScene.Load();
-		Show(1);
+		Show(Settle);
 	}
 
 	public static void Command(string line)
 	{
 		string[] words = line.Trim().Split(' ', 2);
 		string arg = words.Length > 1 ? words[1] : string.Empty;
-		float seconds = 1;
+		float seconds = Settle;
 		switch (words[0])
 		{
 			case "tap":

@@ -5,7 +5,7 @@ public class AdmobController : MonoBehaviour
 {
 	public static AdmobController instance;
 
-	public string appId, bannerAdUnitId, bigBannerAdUnitId, interstitialAdUnitId, rewardedAdUnitId;
+	public string bannerAdUnitId, bigBannerAdUnitId, interstitialAdUnitId, rewardedAdUnitId;
 	// An interstitial that is not asked for now waits at least this long after the last one.
 	public float interstitialInterval = 60;
 
@@ -23,12 +23,11 @@ public class AdmobController : MonoBehaviour
 	public void setupAdunit()
 	{
 		// Google's test units; a release build puts the game's own units here.
-		appId = "ca-app-pub-3940256099942544~3347511713";
 		bannerAdUnitId = "ca-app-pub-3940256099942544/6300978111";
 		bigBannerAdUnitId = "ca-app-pub-3940256099942544/6300978111";
 		interstitialAdUnitId = "ca-app-pub-3940256099942544/1033173712";
 		rewardedAdUnitId = "ca-app-pub-3940256099942544/5224354917";
-		MobileAds.Initialize(appId);
+		MobileAds.Initialize("ca-app-pub-3940256099942544~3347511713");
 	}
 
 	/// <summary>

@@ -75,7 +75,11 @@ namespace UnityEngine
 			component.gameObject = this;
 			component.name = name;
 			components.Add(component);
-			if (component is MonoBehaviour) EngineLoop.behaviours.Add(component as MonoBehaviour);
+			if (component is MonoBehaviour)
+			{
+				EngineLoop.behaviours.Add(component as MonoBehaviour);
+				EngineLoop.Awaken(component as MonoBehaviour);
+			}
 			return component;
 		}
 
@@ -368,10 +372,7 @@ namespace UnityEngine
 		{
 			Time.frameCount++;
 			behaviours.RemoveAll(b => b.destroyed);
-			foreach (MonoBehaviour b in behaviours.ToArray())
-			{
-				if (!b.awoken && b.gameObject.activeInHierarchy) { b.awoken = true; Call(b, "Awake"); }
-			}
+			foreach (MonoBehaviour b in behaviours.ToArray()) Awaken(b);
 			foreach (MonoBehaviour b in behaviours.ToArray())
 			{
 				if (!b.started && b.enabled && b.gameObject.activeInHierarchy) { b.started = true; Call(b, "Start"); }
@@ -392,6 +393,12 @@ namespace UnityEngine
 			Input.keyDown = KeyCode.None;
 			Input.pointerHeld = false;
 			Input.pointerDeltaX = 0;
+		}
+
+		// Awake runs once, when the behaviour is added to an active object or its object first becomes active.
+		internal static void Awaken(MonoBehaviour b)
+		{
+			if (!b.awoken && b.gameObject.activeInHierarchy) { b.awoken = true; Call(b, "Awake"); }
 		}
 
 		internal static void Step(Routine r)
