@@ -50,7 +50,8 @@ public static class Program
 				Tap(item != null && OnScreen(item.gameObject, DrawOrder()) ? item.gameObject : null, "tile " + arg);
 				break;
 			case "tiles":
-				Console.WriteLine(string.Join(" ", GameController.instance.gridContainer.GetComponentsInChildren<LoopStaggeredGridViewItem>().Select((tile, i) => i + ":" + Describe(tile.GetComponent<GridButton>()))));
+				LoopStaggeredGridView grid = GameController.instance.mLoopListView;
+				Console.WriteLine(string.Join(" ", Enumerable.Range(0, int.MaxValue).TakeWhile(i => grid.GetShownItemByItemIndex(i) != null).Select(i => i + ":" + Describe(grid.GetShownItemByItemIndex(i).GetComponent<GridButton>()))));
 				return;
 			case "drag":
 				Input.pointerHeld = true;
