@@ -2528,10 +2528,9 @@ public class GameController : MonoBehaviour
 			else if(k % 10 == 0)
 			{
 				// A negative result marks a promo tile, and its magnitude is the promo number.
-				// Example: k = 30 gives -(3 % 8) = -3, so adsSprites[2] is shown. Because % runs
-				// after the negation, k = 80 gives 0, not a negative number, and the caller treats
-				// that slot as picture 0.
-				return -(k  / 10) % 8;
+				// Example: k = 30 gives -((3 - 1) % 8 + 1) = -3, so adsSprites[2] is shown. The
+				// numbers run 1 to 8 and start again, so k = 80 gives -8 and k = 90 gives -1.
+				return -((k  / 10 - 1) % 8 + 1);
 			}
 			else 
 			{

@@ -15,6 +15,8 @@ public class GridTests : PlayerTest
 		Assert.Equal("crosspromo_ads/ads01", Tile(10).image.sprite.name);
 		Assert.Equal("polyart/00202", Tile(1).image.sprite.name);
 		Assert.Equal(string.Empty, Tile(1).indexText.text);
+		Do("tap Tab4");
+		Assert.Equal("crosspromo_ads/ads08", Tile(160).image.sprite.name);
 
 		CUtils.SetRemoveAds(true);
 		Do("key escape");
@@ -30,7 +32,7 @@ public class GridTests : PlayerTest
 		Assert.Equal(212, game.GetRealIndex(235));
 		Assert.Equal(200, game.GetRealIndex(222));
 		Assert.Equal(-3, game.GetRealIndex(30));
-		Assert.Equal(0, game.GetRealIndex(80));
+		Assert.Equal(-8, game.GetRealIndex(80));
 		game.inhouseAdsCount = 0;
 		Assert.Equal(235, game.GetRealIndex(235));
 	}
