@@ -2570,7 +2570,7 @@ public class GameController : MonoBehaviour
 		param.mItemWidthOrHeight = 400;
 
 		
-		mLoopListView.mOnItemIsBeingRecycled = OnItemIsBingRecycled;
+		mLoopListView.mOnItemIsBeingRecycled = OnItemIsBeingRecycled;
 		// The item count is one page of pictures plus the promo tiles, so pageImageCount has to
 		// fit with the 200-slot page size used by GetRealIndex.
 		mLoopListView.InitListView(ConfigController.Config.pageImageCount + inhouseAdsCount, param, OnGetItemByIndex);
@@ -2581,7 +2581,7 @@ public class GameController : MonoBehaviour
 	/// Clears the click handlers and the sprite so a recycled tile keeps no stale callback, and the
 	/// texture it used can be unloaded.
 	/// </summary>
-	void OnItemIsBingRecycled(LoopStaggeredGridViewItem item)
+	void OnItemIsBeingRecycled(LoopStaggeredGridViewItem item)
 	{
 		item.GetComponent<Button>().onClick.RemoveAllListeners();
 		item.GetComponent<GridButton>().image.sprite = null;
