@@ -2513,7 +2513,7 @@ public class GameController : MonoBehaviour
 		// the page and i is the page number. Example with inhouseAdsCount = 22: index 235 gives k
 		// = 13 and i = 1.
 		int k = index % (200 + inhouseAdsCount);
-		int i = Mathf.FloorToInt(index / (200 + inhouseAdsCount) );
+		int i = index / (200 + inhouseAdsCount);
 
 		// When promo tiles are on, every tenth slot after slot 0 is a cross-promotion tile, and
 		// the other slots map to picture indices with those promo slots skipped.
@@ -2536,7 +2536,7 @@ public class GameController : MonoBehaviour
 			{
 				// Subtracts one for each promo slot before k. Example: k = 13 on page 1 gives 200
 				// + 13 - 1 = 212.
-				return  200 * i + k - Mathf.FloorToInt(k / 10);
+				return  200 * i + k - k / 10;
 			}
 		}
 		else 

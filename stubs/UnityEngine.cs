@@ -322,7 +322,6 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
-		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
 		public static float Abs(float f) { return Math.Abs(f); }
 	}
 
