@@ -294,11 +294,11 @@ public class GameController : MonoBehaviour
 	/// </summary>
 	private static void CheckEEARegionCallback(EEARegionStatus result)
 	{
-		if (result == EasyMobile.EEARegionStatus.InEEA)
+		if (result == EEARegionStatus.InEEA)
 		{
 			CUtils.SetGDPRApplicable(true);
 		}
-		else if (result == EasyMobile.EEARegionStatus.NotInEEA)
+		else if (result == EEARegionStatus.NotInEEA)
 		{
 			CUtils.SetGDPRApplicable(false);
 		}
