@@ -466,7 +466,7 @@ public class GameController : MonoBehaviour
 			termsDialogOverlay.SetActive(true);
 			termsDialogOverlay.transform.SetAsLastSibling();
 
-			rewardPurchaseButton.gameObject.SetActive(ConfigController.Config.isInAppEnabled);
+			rewardPurchaseButton.SetActive(ConfigController.Config.isInAppEnabled);
 
 			rewardDialog.SetActive(true);
 			rewardDialog.transform.SetAsLastSibling();
