@@ -503,9 +503,7 @@ public class GameController : MonoBehaviour
 
 	private bool IsAdAvailable()
 	{
-		// isInterstitialAvailable is never set to true, so only a loaded rewarded video counts.
 		bool isRewardedAdAvailable = false;
-		bool isInterstitialAvailable = false;
 
 		if(AdmobController.instance.rewardBasedVideo == null)
 		{
@@ -516,11 +514,7 @@ public class GameController : MonoBehaviour
 			isRewardedAdAvailable = AdmobController.instance.rewardBasedVideo.IsLoaded();
 		}
 
-		if (isRewardedAdAvailable == true || isInterstitialAvailable == true)
-        {
-            return true;
-        }
-        return false;
+		return isRewardedAdAvailable;
 	}
 
 	public void showMoreApp()
